@@ -1,0 +1,4 @@
+namespace Prilavik.Bellevue.Resources
+{
+  public enum Resource { DebuggerStyleSheet }
+}

@@ -1,0 +1,12 @@
+namespace Prilavik.Vss
+{
+    public static class DomExtensionsHelper
+    {
+    }
+
+    public class BellevueDomExtensions
+    {
+        private int Renderer;
+        private int RuleSets;
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+using System.Collections;
+
+namespace Prilavik.Vss.Renderers.General
+{
+	public class ApplyTemplate : INodeRenderer
+	{
+        public void RenderNode(String[] parameters, DataContext data, ViewRenderingContext renderContext)
+        {
+            var templateNodes = renderContext.Templates.GetTemplate(parameters[1]);
+            IEnumerable dataEnumeration = data.GetEnumerable(parameters[0]);
+
+            if (dataEnumeration == null || templateNodes.Count == 0) return;
+
+            var enumerator = dataEnumeration.GetEnumerator();
+            bool notEnd = false;
+            while (!notEnd)
+            {
+                foreach (var node in templateNodes)
+                {
+                    if (!enumerator.MoveNext())
+                    {
+                        notEnd = true;
+                        break;
+                    }
+                    var itemData = data.GetItemContext(enumerator.Current);
+                    HtmlRenderer.RenderNode(node, itemData, renderContext);
+                }
+            }
+        }
+    }
+}
