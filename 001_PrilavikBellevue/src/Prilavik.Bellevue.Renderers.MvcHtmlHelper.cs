@@ -31,11 +31,11 @@ namespace Prilavik.Bellevue.Renderers
                 case "action-link":
                     if (p.Count == 2)
                     {
-                        HtmlRenderer.Write(renderContext, helper.ActionLink(p[0].ToString(), p[1].ToString()));
+                        HtmlRenderer.Write(renderContext, helper.ActionLink(p[0].ToString(), p[1].ToString()).ToString());
                     }
                     else if(p.Count == 3)
                     {
-                        HtmlRenderer.Write(renderContext, helper.ActionLink(p[0].ToString(), p[1].ToString(), p[2].ToString()));
+                        HtmlRenderer.Write(renderContext, helper.ActionLink(p[0].ToString(), p[1].ToString(), p[2].ToString()).ToString());
                     }
                     else
                     {

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using Prilavik.Vss.Commands;
-using Prilavik.Bellevue.Rendering;
 
 namespace Prilavik.Vss
 {

@@ -117,7 +117,7 @@ namespace Prilavik.Bellevue.Parsing {
 				}
 			}
 
-			CommandHelpers.AppendMarkerElement(result.Html.DocumentNode.QuerySelector("body"), typeof(Debugger).FullName);
+			CommandHelpers.AppendMarkerElement(result.Html.DocumentNode.QuerySelector("body"), typeof(Prilavik.Vss.Renderers.General.Debugger).FullName, null);
 		}
 	}
 }

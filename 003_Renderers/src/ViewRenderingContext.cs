@@ -1,7 +1,6 @@
 using System.Web.Mvc;
 using System.IO;
 using Prilavik.Bellevue.Parsing;
-using Prilavik.Bellevue.Rendering;
 
 namespace Prilavik.Vss
 {

@@ -2,7 +2,6 @@ using System.Web.Mvc;
 using System.IO;
 using Prilavik.Bellevue.Parsing;
 using HtmlAgilityPack;
-using Prilavik.Bellevue.Rendering;
 
 namespace Prilavik.Vss
 {

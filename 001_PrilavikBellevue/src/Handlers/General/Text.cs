@@ -1,8 +1,6 @@
 using System.Web;
 using Prilavik.Bellevue.Rendering;
-using Prilavik.Bellevue.Parsing.Infrastructure;
 using System.Web.UI;
-using Prilavik.Bellevue.Components.Infrastructure;
 
 namespace Prilavik.Bellevue.Renderers.General
 {

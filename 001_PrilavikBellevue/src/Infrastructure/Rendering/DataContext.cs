@@ -8,7 +8,6 @@ using System.ComponentModel;
 using System.Web.UI;
 using Prilavik.Bellevue;
 using Prilavik.Bellevue.Parsing;
-using Prilavik.Bellevue.Parsing.Infrastructure;
 
 namespace Prilavik.Bellevue.Rendering
 {

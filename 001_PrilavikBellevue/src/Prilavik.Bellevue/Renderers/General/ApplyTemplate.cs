@@ -11,8 +11,13 @@ namespace Prilavik.Bellevue.Renderers.General
   {
     public void RenderNode(RenderingInstruction parameters, DataContext data, ViewRenderingContext renderContext)
     {
-      var template = renderContext.Templates.GetTemplate(data.GetValue(parameters["template-id"]));
-      if (template == null) return;
+      var id = data.GetValue(parameters["template-id"]);
+      var template = renderContext.Templates.GetTemplate(id);
+      if (template == null)
+      {
+        renderContext.Debugger.AddWarning("Template [" + id + "] not found in <addon:apply-template>.");
+        return;
+      }
       if (template.Count == 0) return;
 
       IEnumerable list = data.GetEnumerable(parameters["value"]);
