@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="Prilavik.Bellevue.DemoWeb.MvcApplication" Language="C#" %>
