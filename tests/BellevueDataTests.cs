@@ -25,6 +25,7 @@ namespace BackEnd.Tests
             viewData["A"] = "a";
             viewData["Names"] = new[] { "x", null, "y" };
             viewData["Entry"] = new Item { Name = "Entry" };
+            viewData["Child"] = new Item { Name = "Dictionary child" };
             return new DataContext(viewData);
         }
 
@@ -47,6 +48,7 @@ namespace BackEnd.Tests
             Assert.Equal("a", eval(data, "data(A)"));
             Assert.Equal("Entry", eval(data, "data(Entry.Name)"));
             Assert.Same(model, eval(data, "model()"));
+            Assert.Equal("Dictionary child", eval(data, "data(Child.Name)"));
             Assert.Equal("Child", eval(data, "model(Child.Name)"));
             Assert.Equal("Inner", eval(item, "item(Child.Name)"));
             Assert.Null(eval(item, "item(Missing)"));

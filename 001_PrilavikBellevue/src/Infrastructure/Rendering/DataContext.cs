@@ -160,7 +160,7 @@ namespace Prilavik.Bellevue.Rendering
                     if (paramStr == "")
                         return this.viewData.Model;
                     else
-                        return this.viewData.Eval(paramStr);
+                        return getProperty(this.viewData.Model, paramStr);
                 case "item":
                     if (paramStr == "")
                         return this.itemData;

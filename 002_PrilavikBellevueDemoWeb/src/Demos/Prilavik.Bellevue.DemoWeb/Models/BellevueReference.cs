@@ -11,7 +11,7 @@ namespace Prilavik.Bellevue.DemoWeb.Models
     {
         public static IEnumerable<object> GetFunctions()
         {
-            XDocument functions = XDocument.Load(appDataFolder + @"\Functions.xml");
+            XDocument functions = XDocument.Load(System.IO.Path.Combine(appDataFolder, "Functions.xml"));
             var functionDescriptions =
                 from f in functions.Descendants("func")
                 select new 
