@@ -36,7 +36,7 @@ namespace BackEnd.Tests
                 UseShellExecute = false
             });
 
-            var deadline = DateTime.Now.AddMinutes(3);
+            var deadline = DateTime.Now.AddMinutes(2);
             while (true)
             {
                 try
@@ -47,6 +47,11 @@ namespace BackEnd.Tests
                 catch (WebException) when (DateTime.Now < deadline && !server.HasExited)
                 {
                     Thread.Sleep(500);
+                }
+                catch
+                {
+                    Dispose();
+                    throw;
                 }
             }
         }
