@@ -9,7 +9,7 @@ namespace BackEnd.Tests
 {
     public class BellevueParsingTests
     {
-        private static ParsedView parse(string html)
+        internal static ParsedView parse(string html)
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".html");
             File.WriteAllText(path, html);

@@ -116,9 +116,10 @@ namespace Prilavik.Bellevue.Rendering
                 string value = attr.Value;
 
                 // Look for commands
-                if (value.StartsWith("#") && value.EndsWith("#"))
+                int commandIndex;
+                if (value.Length > 1 && value.StartsWith("#") && value.EndsWith("#")
+                    && int.TryParse(value.Substring(1, value.Length - 2), out commandIndex))
                 {
-                    var commandIndex = int.Parse(value.Substring(1, value.Length - 2));
                     RenderingInstructions instructions = renderContext.Instructions[commandIndex];
 
                     if (instructions.Count != 1)

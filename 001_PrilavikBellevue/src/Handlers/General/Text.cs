@@ -30,7 +30,7 @@ namespace Prilavik.Bellevue.Renderers.General
             switch (parameters.Position)
             {
                 case RelativePosition.ReplaceOuter:
-                    renderContext.Output.Write(value);
+                    renderContext.Output.Write(HttpUtility.HtmlEncode(value));
                     return;
                 case RelativePosition.Append:
                     originalValue += value;
@@ -39,7 +39,7 @@ namespace Prilavik.Bellevue.Renderers.General
                     originalValue = value + originalValue;
                     break;
                 case RelativePosition.InsertBefore:
-                    renderContext.Output.Write(value);
+                    renderContext.Output.Write(HttpUtility.HtmlEncode(value));
                     break;
                 case RelativePosition.ReplaceInner:
                 case RelativePosition.Default:
@@ -51,7 +51,7 @@ namespace Prilavik.Bellevue.Renderers.General
 
             if (parameters.Position == RelativePosition.InsertAfter)
             {
-                renderContext.Output.Write(value);
+                renderContext.Output.Write(HttpUtility.HtmlEncode(value));
             }
         }
     }

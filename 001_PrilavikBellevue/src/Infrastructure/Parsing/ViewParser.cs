@@ -86,7 +86,7 @@ namespace Prilavik.Bellevue.Parsing
         private void applyScripts()
         {
             var root = result.Html.DocumentNode;
-            var items = root.QuerySelectorAll("script");
+            var items = root.QuerySelectorAll("script").ToList();
             
             // collect script content from all bellevue type script tags
             StringBuilder content = new StringBuilder();
@@ -103,8 +103,8 @@ namespace Prilavik.Bellevue.Parsing
                     else
                     {
                         content.Append(item.InnerText);
-                        item.ParentNode.RemoveChild(item);
                     }
+                    item.ParentNode.RemoveChild(item);
                 }
             }
 
@@ -138,7 +138,7 @@ namespace Prilavik.Bellevue.Parsing
                     
                     // rulesets can add more instructions, but they are necessary for us to address which element to clone
                     string search = directive.Expression.Terms[1].Value;
-                    var foundElements = result.Html.DocumentNode.QuerySelectorAll(search);
+                    var foundElements = result.Html.DocumentNode.QuerySelectorAll(search).ToList();
 
                     foreach (var elem in foundElements)
                     {
@@ -165,6 +165,12 @@ namespace Prilavik.Bellevue.Parsing
                     break;
 
 				case "@if":
+					if (directive.Expression.Terms.Count < 1)
+					{
+						result.AddWarning("@if directive requires a condition.");
+						return;
+					}
+
 					foreach (Directive sub in directive.Directives)
 					{
 						throw new NotImplementedException("Sub-directives inside @if not yet implemented.");
@@ -263,7 +269,7 @@ namespace Prilavik.Bellevue.Parsing
             var foundElements = result.Html.DocumentNode.QuerySelectorAll("*[applyRules]");
             var foundTemplates = result.Templates.QuerySelectorAll("*[applyRules]");
 
-            var finds = foundElements.Union(foundTemplates);
+            var finds = foundElements.Union(foundTemplates).ToList();
 
             foreach (var find in finds)
             {

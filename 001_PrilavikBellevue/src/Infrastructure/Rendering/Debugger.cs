@@ -20,6 +20,11 @@ namespace Prilavik.Bellevue.Rendering
         private ViewContext viewContext;
         private List<string> elementDeclarations;
 
+        /// <summary>
+        /// The objects that the model tree is being written for, outermost first.
+        /// </summary>
+        private List<object> modelPath = new List<object>();
+
         public Debugger(ParsedViewBase parseResult, ViewContext viewContext)
         {
             this.elementDeclarations = new List<string>();
@@ -191,6 +196,13 @@ namespace Prilavik.Bellevue.Rendering
             }
 
             output.AppendFormat("<li><b>{0}</b> <i>{1}</i>:", HttpUtility.HtmlEncode(label), HttpUtility.HtmlEncode(shortType));
+            if (modelPath.Any(o => ReferenceEquals(o, obj)))
+            {
+                output.AppendLine(" refers back to an object above it.</li>");
+                return;
+            }
+
+            modelPath.Add(obj);
             try
             {
                 if (obj is IEnumerable)
@@ -227,6 +239,10 @@ namespace Prilavik.Bellevue.Rendering
             catch
             {
                 output.AppendLine("<li>... Exception when attempting to reflect members...</li>");
+            }
+            finally
+            {
+                modelPath.RemoveAt(modelPath.Count - 1);
             }
             output.AppendLine("</li>");
         }
