@@ -30,7 +30,7 @@ namespace Prilavik.Bellevue.Parsing {
 
 		private void applyScripts() {
 			var html = result.Html.DocumentNode;
-			var scriptElems = html.QuerySelectorAll("script");
+			var scriptElems = html.QuerySelectorAll("script").ToList();
 			StringBuilder sb = new StringBuilder();
 			foreach (var el in scriptElems) {
 				if (el.GetAttributeValue("type", "").ToLower() == "text/vss") {
@@ -56,7 +56,7 @@ namespace Prilavik.Bellevue.Parsing {
 					string templateId = directive.Expression.Terms[0].Value;
 					var templateFrag = result.Templates.GetNewTemplate(templateId);
 					string selector = directive.Expression.Terms[1].Value;
-					var templateElems = result.Html.DocumentNode.QuerySelectorAll(selector);
+					var templateElems = result.Html.DocumentNode.QuerySelectorAll(selector).ToList();
 					foreach (var elem in templateElems) {
 						elem.ParentNode.RemoveChild(elem);
 						templateFrag.AppendChild(elem);
@@ -68,6 +68,10 @@ namespace Prilavik.Bellevue.Parsing {
 					positionRuleSets(templateFrag, directive, null);
 					break;
 				case "@if":
+					if (directive.Expression.Terms.Count < 1) {
+						result.AddWarning("@if directive requires a condition.");
+						break;
+					}
 					string condition = directive.Expression.Terms[0].Value;
 					foreach (Directive d in directive.Directives) {
 						throw new NotImplementedException("Sub-directives inside @if not yet implemented.");
@@ -102,7 +106,7 @@ namespace Prilavik.Bellevue.Parsing {
 		private void callCommands() {
 			var elems =
 				result.Html.DocumentNode.QuerySelectorAll("*[" + elemRulesetAttrName + "]")
-				.Union(result.Templates.QuerySelectorAll("*[" + elemRulesetAttrName + "]")); //Union is critical; otherwise inner elements get evaluated twice
+				.Union(result.Templates.QuerySelectorAll("*[" + elemRulesetAttrName + "]")).ToList(); //Union is critical; otherwise inner elements get evaluated twice
 			foreach (var elem in elems) {
 				int eDeclarationIndex = elem.GetAttributeValue(elemRulesetAttrName, -1);
 				foreach (ElementDeclaration eDeclaration in result.ElementDeclarations[eDeclarationIndex]) {

@@ -10,7 +10,7 @@ namespace Prilavik.Vss.Renderers.General
             var templateNodes = renderContext.Templates.GetTemplate(parameters[1]);
             IEnumerable dataEnumeration = data.GetEnumerable(parameters[0]);
 
-            if (dataEnumeration == null || templateNodes.Count == 0) return;
+            if (dataEnumeration == null || templateNodes == null || templateNodes.Count == 0) return;
 
             var enumerator = dataEnumeration.GetEnumerator();
             bool notEnd = false;

@@ -15,7 +15,8 @@ namespace Prilavik.Vss
 
         public HtmlNodeCollection GetTemplate(string id)
         {
-            return doc.GetElementbyId(id).ChildNodes;
+            var node = doc.GetElementbyId(id);
+            return node == null ? null : node.ChildNodes;
         }
 
         public HtmlNode GetNewTemplate(string id)

@@ -103,7 +103,7 @@ namespace Prilavik.Vss
             {
                 string propName = expression.Substring(5);
 
-                PropertyInfo prop = itemData.GetType().GetProperty(propName);
+                PropertyInfo prop = itemData == null ? null : itemData.GetType().GetProperty(propName);
                 if (prop == null)
                 {
                     return null;
@@ -115,7 +115,7 @@ namespace Prilavik.Vss
             {
                 string propName = expression.Substring(6);
 
-                PropertyInfo prop = viewData.Model.GetType().GetProperty(propName);
+                PropertyInfo prop = viewData.Model == null ? null : viewData.Model.GetType().GetProperty(propName);
                 if (prop == null)
                 {
                     return null;
