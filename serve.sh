@@ -5,7 +5,7 @@
 set -u
 port=${1:-8080}
 root=$(cd "$(dirname "$0")" && pwd)
-web="$root/002_PrilavikBellevueDemoWeb/src/Demos/Prilavik.Bellevue.DemoWeb"
+web="$root/Prilavik.Bellevue.DemoWeb"
 fcgi_port=$(python3 -c 'import socket; s=socket.socket(); s.bind(("127.0.0.1", 0)); print(s.getsockname()[1])')
 tmp=$(mktemp -d)
 
