@@ -86,7 +86,7 @@ namespace Prilavik.Bellevue
                 throw new ArgumentNullException("controllerContext");
             }
 
-            string[] array = new string[fileNameFormats.Length];
+            string[] searchedLocations = new string[fileNameFormats.Length];
             string path = null;
 
             if (fileName.StartsWith("~") || fileName.StartsWith("/"))
@@ -94,32 +94,32 @@ namespace Prilavik.Bellevue
                 if (virtualPathProvider.FileExists(fileName))
                     path = fileName;
                 else
-                    array = new string[] { fileName };
+                    searchedLocations = new string[] { fileName };
             }
             else
             {
-                string requiredString = controllerContext.RouteData.GetRequiredString("controller");
+                string controllerName = controllerContext.RouteData.GetRequiredString("controller");
                 if (fileName.ToLower().EndsWith(".bvue"))
                     fileName = fileName.Substring(0, fileName.Length - 5);
 
                 for (int i = 0; i < fileNameFormats.Length; i++)
                 {
-                    string text3 = string.Format(CultureInfo.InvariantCulture, fileNameFormats[i], new object[] { fileName, requiredString });
-                    if (virtualPathProvider.FileExists(text3))
+                    string virtualPath = string.Format(CultureInfo.InvariantCulture, fileNameFormats[i], fileName, controllerName);
+                    if (virtualPathProvider.FileExists(virtualPath))
                     {
-                        path = text3;
+                        path = virtualPath;
                         break;
                     }
-                    array[i] = text3;
+                    searchedLocations[i] = virtualPath;
                 }
             }
             if (path == null)
             {
                 StringBuilder builder = new StringBuilder();
-                foreach (string str2 in array)
+                foreach (string location in searchedLocations)
                 {
                     builder.AppendLine();
-                    builder.Append(str2);
+                    builder.Append(location);
                 }
                 throw new InvalidOperationException(string.Format("The file '{0}' could not be found. The following locations were searched:{1}", fileName, builder));
             }
