@@ -266,8 +266,8 @@ namespace Prilavik.Bellevue.Parsing
         /// </summary>
         private void callCommands()
         {
-            var foundElements = result.Html.DocumentNode.QuerySelectorAll("*[applyRules]");
-            var foundTemplates = result.Templates.QuerySelectorAll("*[applyRules]");
+            var foundElements = result.Html.DocumentNode.QuerySelectorAll("*[" + elemRulesetAttrName + "]");
+            var foundTemplates = result.Templates.QuerySelectorAll("*[" + elemRulesetAttrName + "]");
 
             var finds = foundElements.Union(foundTemplates).ToList();
 

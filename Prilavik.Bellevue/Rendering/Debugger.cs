@@ -68,7 +68,7 @@ namespace Prilavik.Bellevue.Rendering
             this.Warnings.AddRange(child.Warnings);
             foreach (string s in child.elementDeclarations)
             {
-                this.elementDeclarations.Add(s.ToString());
+                this.elementDeclarations.Add(s);
             }
         }
 
@@ -150,7 +150,7 @@ namespace Prilavik.Bellevue.Rendering
             this.writeH3AndUl("Element rulesets", builder);
             for (var i = 0; i < elementDeclarations.Count; i++)
 			{
-                builder.AppendFormat("<li><a href='#' onclick=\"return hiliteElem({0});\">{0}</a>: {1}</li>\n", i, HttpUtility.HtmlEncode(elementDeclarations[i].ToString()));
+                builder.AppendFormat("<li><a href='#' onclick=\"return hiliteElem({0});\">{0}</a>: {1}</li>\n", i, HttpUtility.HtmlEncode(elementDeclarations[i]));
 			}
             builder.AppendLine("</ul>");
 
@@ -210,14 +210,14 @@ namespace Prilavik.Bellevue.Rendering
                     output.AppendLine("<ul>");
                     int i = 0;
 
-                    foreach (var obja in (IEnumerable)obj)
+                    foreach (var item in (IEnumerable)obj)
                     {
                         if (i > 3)
                         {
                             output.AppendLine("<li>... list continues, showing only first 4 items ...</li>");
                             break;
                         }
-                        this.writeModelTree(obja, output, i.ToString());
+                        this.writeModelTree(item, output, i.ToString());
                         i++;
                     }
 
@@ -225,11 +225,11 @@ namespace Prilavik.Bellevue.Rendering
                     return;
                 }
 
-                var pitems = obj.GetType().GetProperties();
-                if (pitems.Length > 0)
+                var properties = obj.GetType().GetProperties();
+                if (properties.Length > 0)
                 {
                     output.AppendLine("<ul>");
-                    foreach (var prop in pitems)
+                    foreach (var prop in properties)
                     {
                         this.writeModelTree(prop.GetValue(obj, null), output, prop.Name);
                     }

@@ -21,7 +21,7 @@ namespace Prilavik.Bellevue.Rendering
                     break;
                 case HtmlNodeType.Document:
                     foreach (var child in node.ChildNodes)
-                        RenderNode((HtmlNode)child, data, renderContext);
+                        RenderNode(child, data, renderContext);
                     break;
                 case HtmlNodeType.Text:
                     string text = ((HtmlTextNode)node).Text;
@@ -164,8 +164,8 @@ namespace Prilavik.Bellevue.Rendering
                     return;
                 }
             }
-            var valSem = value.Replace("\"", "&quot;");
-            renderContext.Output.Write(" " + name + "=\"" + valSem + "\"");
+            var escapedValue = value.Replace("\"", "&quot;");
+            renderContext.Output.Write(" " + name + "=\"" + escapedValue + "\"");
         }
 
         public static void Write(this ViewRenderingContext renderContext, string text)

@@ -23,7 +23,6 @@ namespace Prilavik.Bellevue.Renderers.General
         public void RenderAttribute(string attributeName, RenderingInstruction parameters, DataContext data,
             ViewRenderingContext renderContext)
         {
-            string attrName = data.GetValue(parameters["attr-name"]);
             string value = data.GetValue(parameters["value"]);
             string originalValue = data.GetValue(parameters["original-value"]);
 
