@@ -39,7 +39,7 @@ namespace Prilavik.Vss
                         {
                             outText.Write("<!-- Unknown command: " + commandName + "-->");
                             renderContext.Debugger.AddError("Unknown command: " + commandName);
-                            break; ;
+                            break;
                         }
 
                         string _params = node.GetAttributeValue("params", "No parameters");

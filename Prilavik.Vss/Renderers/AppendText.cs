@@ -6,7 +6,7 @@ namespace Prilavik.Vss.Renderers.General
 {
 	public class AppendText : INodeRenderer, IAttributeRenderer
 	{
-		#region ITemplateRenderer Members
+		#region INodeRenderer Members
 
         public void RenderNode(string[] parameters, DataContext data, ViewRenderingContext renderContext)
         {

@@ -13,14 +13,14 @@ namespace Prilavik.Vss.Renderers.General
             if (dataEnumeration == null || templateNodes == null || templateNodes.Count == 0) return;
 
             var enumerator = dataEnumeration.GetEnumerator();
-            bool notEnd = false;
-            while (!notEnd)
+            bool atEnd = false;
+            while (!atEnd)
             {
                 foreach (var node in templateNodes)
                 {
                     if (!enumerator.MoveNext())
                     {
-                        notEnd = true;
+                        atEnd = true;
                         break;
                     }
                     var itemData = data.GetItemContext(enumerator.Current);
